@@ -20,8 +20,7 @@ public class TreeManager : MonoBehaviour {
     void AddTree()
     {
         GameObject prefab = null;
-        // Range(0, 3) only returns 0 to 2, so the case 4 prefab is never picked.
-        int val = Random.Range(0, 3);
+        int val = Random.Range(0, 4);
         switch( val ) {
             case 0:
                 prefab = smallTreePrefab;
@@ -32,7 +31,7 @@ public class TreeManager : MonoBehaviour {
             case 2:
                 prefab = bigTreePrefab;
                 break;
-            case 4:
+            case 3:
                 prefab = bigTreeBrownPrefab;
                 break;
         }
