@@ -11,6 +11,11 @@ public class GameTests {
     static List<T> All<T>() => Engine.objects.SelectMany(g => g.GetComponents<T>()).ToList();
     static T Find<T>() => All<T>().First();
     static Transform PlayerAt => Find<Player>().transform;
+    static void AssertClearOfAll(Component c, float distance) {
+        Assert.All(All<Collider>().Where(o => !o.isTrigger && o.gameObject != c.gameObject).Select(o => o.transform.position).Append(new Vector3()),
+            p => Assert.True(Vector3.Distance(p, c.transform.position) >= distance));
+    }
+
     static int Health() => (int)typeof(Countdown).GetField("curHealth", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<Countdown>());
 
     [Fact]
@@ -87,12 +92,11 @@ public class GameTests {
         HashSet<string> kinds = new HashSet<string>();
         for (int planting = 0; planting < 5; planting++) {
             Assert.Equal(10, treeManager.trees.Count);
-            List<Vector3> all = All<Collider>().Where(c => !c.isTrigger).Select(c => c.transform.position).Append(new Vector3()).ToList();
             foreach (Tree tree in treeManager.trees) {
                 kinds.Add(tree.name);
                 Assert.InRange(tree.transform.position.x, Game.minX, Game.maxX);
                 Assert.InRange(tree.transform.position.y, Game.minY, Game.maxY);
-                Assert.All(all.Where(p => !p.Equals(tree.transform.position)), p => Assert.True(Vector3.Distance(p, tree.transform.position) >= 0.95f));
+                AssertClearOfAll(tree, 0.95f);
                 UnityEngine.Object.Destroy(tree.gameObject);
             }
             treeManager.trees.Clear();
@@ -107,9 +111,7 @@ public class GameTests {
         Program.Play("0.05 Fire1");
         EnemyManager enemyManager = Find<EnemyManager>();
         Enemy first = Assert.Single(enemyManager.enemies);
-        Vector3 at = first.transform.position;
-        Assert.All(All<Collider>().Where(c => !c.isTrigger && c.gameObject != first.gameObject).Select(c => c.transform.position).Append(new Vector3()),
-            p => Assert.True(Vector3.Distance(p, at) >= 1.9f));
+        AssertClearOfAll(first, 1.9f);
         Program.Play("4.9");
         Assert.Single(enemyManager.enemies);
         Program.Play("0.2");
