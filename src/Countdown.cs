@@ -72,9 +72,10 @@ public class Countdown : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {	
         if( !started ) {
-            // startTime follows the clock until the player starts, so survival time counts from
-            // the first Fire1 press.
+            // startTime and lastDecreaseTime follow the clock until the player starts, so survival
+            // time and the fire's burning count from the first Fire1 press.
             startTime = Time.time;
+            lastDecreaseTime = Time.time;
             if( Input.GetButtonDown("Fire1") ) {
                 title.SetActive(false);
                 started = true;
