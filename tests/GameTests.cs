@@ -148,6 +148,7 @@ public class GameTests {
     [Fact]
     public void Job7FireBurnsDownAsTheLightCircleAndClockShow() {
         Program.Start();
+        Program.Play("3");
         Program.Play("0.5 Fire1");
         Program.Play("2");
         Assert.Equal(24, Health());
