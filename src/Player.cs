@@ -113,7 +113,7 @@ public class Player : MonoBehaviour {
                 
             // Flips the sprite horizontally to face the direction of movement.
             if( (moveX < 0 && transform.localScale.x > 0) || (moveX > 0  && transform.localScale.x < 0) ) {
-                transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.x);
+                transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
             }
         }
 

@@ -53,6 +53,7 @@ public class GameTests {
         Assert.Equal(1.75f, PlayerAt.position.x, 0.01f);
         Assert.True(PlayerAt.localScale.x < 0);
         Program.Play("4 D W");
+        Assert.Equal(1f, PlayerAt.localScale.z);
         Assert.InRange(PlayerAt.position.x, Game.maxX, Game.maxX + 0.06f);
         Assert.InRange(PlayerAt.position.y, Game.maxY, Game.maxY + 0.06f);
         Find<Player>().AddWood(5);
